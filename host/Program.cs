@@ -121,7 +121,7 @@ public static class Player
     }
 
     // Fills a [SerializeField] field, as Unity's scene loading does.
-    private static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }

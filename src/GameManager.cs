@@ -286,12 +286,13 @@ public class GameManager : MonoBehaviour
                 crtGoal = (isBoss ? 0 : GoalForLevel(crtLevel));
                 crtValue = (isBoss ? GoalForLevel(crtLevel) : 0);
 
-                // One office sprite per group of five stages, so officeSprites needs at least
-                // (crtLevel-1)/5+1 entries.
-                background.sprite = officeSprites[(crtLevel - 1) / 5];
+                // One office sprite per group of five stages, starting over when officeSprites runs
+                // out.
+                background.sprite = officeSprites[(crtLevel - 1) / 5 % officeSprites.Count];
 
-                // Boss stages are multiples of 5, so crtLevel/5 - 1 picks boss 0, 1, 2 and so on.
-                buttonCentral.sprite = (isBoss ? bosseSprites[crtLevel/5 - 1] : necktieSprite);
+                // Boss stages are multiples of 5, so crtLevel/5 - 1 picks boss 0, 1, 2 and so on,
+                // starting over when bosseSprites runs out.
+                buttonCentral.sprite = (isBoss ? bosseSprites[(crtLevel/5 - 1) % bosseSprites.Count] : necktieSprite);
 
                 finishedSince = 0.0;
                 finished = false;

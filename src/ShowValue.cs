@@ -7,9 +7,8 @@ public class ShowValue
         string valueStr = value.ToString();
         if(valueStr.Length > 3)
         {
-            // Adds only one apostrophe before the last three digits. FormatValue keeps values
-            // below 100000 before dividing, so at most six digits reach here.
-            return valueStr.Substring(0, valueStr.Length - 3) + "'" + valueStr.Substring(valueStr.Length - 3);
+            // Adds an apostrophe before each group of three digits, counted from the right.
+            return addSeparator(value / 1000) + "'" + valueStr.Substring(valueStr.Length - 3);
         }          
           
         return valueStr;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 // The scene is static, as in Unity, so every test stays in this one class and they run one at a time.
@@ -49,6 +51,17 @@ public class GameTests
         Assert.Contains("CurrentProgress: 0  / 5", screen);
         Assert.Contains("Tie: necktie", screen);
         Assert.DoesNotContain(office, screen);
+        // With fewer sprites than boss stages or worlds, the shuffled lists start over.
+        GameManager gm = GameObject.Find("GameManager").GetComponent<GameManager>();
+        Player.Set(gm, "bosseSprites", new List<Sprite> { new Sprite("boss1") });
+        Player.Set(gm, "officeSprites", new List<Sprite> { new Sprite("office1"), new Sprite("office2") });
+        screen = Player.Run("click 195");
+        Assert.Contains("Niveau en cours: 2-Boss", screen);
+        Assert.Contains("Tie: boss1, background: office2", screen);
+        Player.Run("click 105");
+        screen = Player.Run("wait 1.5");
+        Assert.Contains("Niveau en cours: 3-1", screen);
+        Assert.Contains("Tie: necktie, background: office1", screen);
     }
 
     [Fact]
